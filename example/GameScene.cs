@@ -59,10 +59,12 @@ public static class GameScene
         Host.Set(uiManager, "scoreText", Text(ui, "Score"));
         Host.Set(uiManager, "timerText", Text(ui, "Timer"));
         uiManager.introSlides = new[] { Child(ui, "Slide 1"), Child(ui, "Slide 2"), Child(ui, "Slide 3") };
-        Host.Set(uiManager, "endingWinScreen", Hidden(Child(ui, "Win Screen")));
-        Host.Set(uiManager, "endingLoseScreen", Hidden(Child(ui, "Lose Screen")));
-        Host.Set(uiManager, "endgameCountdowns", new[] { Text(ui, "Countdown") });
-        Host.Set(uiManager, "highscoreTexts", new[] { Text(ui, "Highscore 1"), Text(ui, "Highscore 2"), Text(ui, "Highscore 3") });
+        GameObject winScreen = Hidden(Child(ui, "Win Screen"));
+        GameObject loseScreen = Hidden(Child(ui, "Lose Screen"));
+        Host.Set(uiManager, "endingWinScreen", winScreen);
+        Host.Set(uiManager, "endingLoseScreen", loseScreen);
+        Host.Set(uiManager, "endgameCountdowns", new[] { Text(winScreen, "Countdown"), Text(loseScreen, "Countdown") });
+        Host.Set(uiManager, "highscoreTexts", new[] { Text(winScreen, "Highscore 1"), Text(winScreen, "Highscore 2"), Text(winScreen, "Highscore 3") });
 
         // WORLD
         GameObject world = new GameObject("World");

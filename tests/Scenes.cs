@@ -15,6 +15,8 @@ internal static class Scenes
 {
     public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 
+    public static string HighscoreFile => Path.Combine(Directory.CreateDirectory(DataPath).FullName, "highscores.txt");
+
     public static void Load(Action build)
     {
         Host.SetDataPath(DataPath);
