@@ -31,6 +31,7 @@ public static class GameScene
         SkinChanger skinChanger = Child(player, "Skins").AddComponent<SkinChanger>();
         Host.Set(skinChanger, "skins", new[] { Child(skinChanger.gameObject, "Skin0"), Hidden(Child(skinChanger.gameObject, "Skin1")), Hidden(Child(skinChanger.gameObject, "Skin2")) });
         GameObject body = Child(player, "Body");
+        body.tag = "Bone";
         core.rb = body.AddComponent<Rigidbody>();
         body.AddComponent<Collider>();
         core.transformToRotate = player.transform;

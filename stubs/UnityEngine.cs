@@ -416,7 +416,7 @@ namespace UnityEngine
         {
             inFrame = true;
             frameCount++;
-            Time.time += deltaTime;
+            Time.clock += deltaTime;
             Input.BeginFrame();
             StartPending();
             fixedTime += deltaTime;

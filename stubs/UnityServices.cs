@@ -10,7 +10,10 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float time { get; internal set; }
+        // Kept in double precision, as the engine does, so long runs do not drift.
+        internal static double clock;
+
+        public static float time => (float)clock;
         public static float deltaTime { get; internal set; } = 0.02f;
         public static float fixedDeltaTime { get; internal set; } = 0.02f;
     }

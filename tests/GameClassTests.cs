@@ -32,10 +32,7 @@ public class GameClassTests
         Scenes.Load(() =>
         {
             Scenes.Player();
-            SpiritoLibroManager manager = new GameObject("Manager").AddComponent<SpiritoLibroManager>();
-            manager.enabled = false;
-            manager.powerupPool.Add(Host.Prefab(new GameObject("Powerup")));
-            Host.Set(manager.powerupPool[0].AddComponent<SpawnablePowerUp>(), "mesh", new GameObject("Mesh"));
+            Scenes.Manager(1);
             spawners = new[] { new GameObject("A").AddComponent<PowerupSpawnAtStart>(), new GameObject("B").AddComponent<PowerupSpawnAtStart>() };
         });
         int spawned = 0;

@@ -23,8 +23,8 @@ internal static class Scenes
         Host.Load(0, build);
     }
 
-    // The player: tagged root with HumanoidCore and emotes, a child body with a rigidbody and a
-    // collider; and the camera system that the pieces shake.
+    // The player: tagged root with HumanoidCore and emotes, a child body (a ragdoll bone) with a
+    // rigidbody and a collider; and the camera system that the pieces shake.
     public static HumanoidCore Player(Vector3 position = default)
     {
         new GameObject("Camera").AddComponent<CameraSystem>().cameraObject = new GameObject("Camera Object");
@@ -36,6 +36,7 @@ internal static class Scenes
             new EmoteAnimation { animLength = 2f }, new EmoteAnimation { animLength = 1f }, new EmoteAnimation { animLength = 3f }
         };
         GameObject body = Child(player, "Body", Vector3.zero);
+        body.tag = "Bone";
         core.rb = body.AddComponent<Rigidbody>();
         body.AddComponent<Collider>();
         core.transformToRotate = player.transform;
@@ -49,6 +50,32 @@ internal static class Scenes
         child.transform.parent = parent.transform;
         child.transform.localPosition = localPosition;
         return child;
+    }
+
+    // The manager with only its pool: disabled, so no intro and no round run.
+    public static SpiritoLibroManager Manager(int powerups)
+    {
+        SpiritoLibroManager manager = new GameObject("Manager").AddComponent<SpiritoLibroManager>();
+        manager.enabled = false;
+        for (int i = 0; i < powerups; i++)
+        {
+            GameObject prefab = Host.Prefab(new GameObject("Powerup"));
+            Host.Set(prefab.AddComponent<SpawnablePowerUp>(), "mesh", Child(prefab, "Mesh", Vector3.zero));
+            manager.powerupPool.Add(prefab);
+        }
+        return manager;
+    }
+
+    public static ExplosiveBarrel Barrel(GameObject parent, Vector3 localPosition)
+    {
+        GameObject barrel = Child(parent, "Barrel", localPosition);
+        barrel.tag = "Explosive";
+        barrel.AddComponent<AudioSource>();
+        barrel.AddComponent<MeshRenderer>();
+        Child(barrel, "Fire", Vector3.zero).AddComponent<ParticleSystem>();
+        ExplosiveBarrel explosive = barrel.AddComponent<ExplosiveBarrel>();
+        explosive.explosionClips = new[] { new AudioClip { length = 1f } };
+        return explosive;
     }
 
     public static Collision Hit(GameObject other, Vector3 relativeVelocity, Vector3 point = default)
