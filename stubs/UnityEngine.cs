@@ -567,7 +567,7 @@ namespace UnityEngine
 
         private static bool Serialized(System.Reflection.FieldInfo field)
         {
-            if (field.IsStatic || field.IsNotSerialized || typeof(Events.UnityEventBase).IsAssignableFrom(field.FieldType))
+            if (field.IsStatic || field.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Events.UnityEventBase).IsAssignableFrom(field.FieldType))
             {
                 return false;
             }
@@ -608,7 +608,7 @@ namespace UnityEngine
                 {
                     field.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
                 }
-                else if (!type.IsAbstract && (type.IsSerializable || type.IsGenericType) && type.GetConstructor(Type.EmptyTypes) != null)
+                else if (!type.IsAbstract && (type.IsDefined(typeof(SerializableAttribute), false) || type.IsGenericType) && type.GetConstructor(Type.EmptyTypes) != null)
                 {
                     field.SetValue(component, Activator.CreateInstance(type));
                 }
