@@ -21,8 +21,8 @@ namespace UnityEngine
     public enum KeyCode
     {
         None, Space, KeypadEnter, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        C, E, F, Q, R, X, LeftShift, LeftControl, F1, F2, Keypad1, Keypad2, Keypad3, Keypad4,
-        Mouse0, Mouse1, Mouse2, JoystickButton0, JoystickButton1, JoystickButton8
+        C, F, Q, R, X, LeftShift, F1, F2, Keypad1, Keypad2, Keypad3, Keypad4,
+        Mouse0, Mouse1, JoystickButton0, JoystickButton8
     }
 
     public static class Input
@@ -49,8 +49,7 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public static class Cursor

@@ -235,8 +235,9 @@ public class LevelPieceTests
         Assert.True(piedone.GetComponent<AudioSource>().isPlaying && player.isRagdoll);
         Assert.True(piedone.GetComponentInChildren<ParticleSystem>().isPlaying);
         Assert.Equal(0.5f, CameraSystem.Instance.shakeAmount, 3);
-        Host.Run(1f);
+        Host.Run(1.1f);
         Assert.True(player.isRagdoll);
+        Assert.False(piedone.GetComponent<AudioSource>().isPlaying);
 
         // THE FOOT'S COLLIDER: SIDEWAYS PUSH, DETONATION, NOTHING FOR THE PLAYER
         Rigidbody crate = Crate(new Vector3(20f, 3f, -2f));
