@@ -369,23 +369,16 @@ public class LevelPieceTests
     {
         Test hotkeys = Piece<Test>(Vector3.zero, t => t.gameObject.AddComponent<HumanoidCore>().gameObject.AddComponent<HumanoidEmotes>());
         HumanoidCore core = hotkeys.GetComponent<HumanoidCore>();
-        Tap(KeyCode.R);
+        Round.Tap(KeyCode.R);
         Assert.True(core.isRagdoll);
-        Tap(KeyCode.R);
+        Round.Tap(KeyCode.R);
         Assert.False(core.isRagdoll);
         KeyCode[] keys = { KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3, KeyCode.Alpha4, KeyCode.Alpha5, KeyCode.Alpha6, KeyCode.Alpha7, KeyCode.Alpha8, KeyCode.Alpha9, KeyCode.Alpha0 };
         for (int i = 0; i < keys.Length; i++)
         {
-            Tap(keys[i]);
+            Round.Tap(keys[i]);
             Assert.Equal(i, hotkeys.GetComponent<HumanoidEmotes>().playingEmote);
         }
-    }
-
-    private static void Tap(KeyCode key)
-    {
-        Host.Press(key);
-        Host.Step();
-        Host.Release(key);
     }
 
     private static ThirdPersonControls_Override Controls(bool pickupPlugin = false)
@@ -428,13 +421,13 @@ public class LevelPieceTests
     public void ControlKeysJumpCrouchRunAimAndUseTheEquipment()
     {
         ThirdPersonControls_Override controls = Controls();
-        Tap(KeyCode.C);
+        Round.Tap(KeyCode.C);
         Assert.True(player.isCrouching);
-        Tap(KeyCode.Space);
+        Round.Tap(KeyCode.Space);
         Assert.False(player.isCrouching || player.grounded);
         Assert.Equal(5f, player.rb.velocity.y);
         player.grounded = true;
-        Tap(controls.jumpKey);
+        Round.Tap(controls.jumpKey);
         Assert.Equal(10f, player.rb.velocity.y);
 
         // RUN: HOLD EITHER KEY OR THE TRIGGER, OR TOGGLE
@@ -452,9 +445,9 @@ public class LevelPieceTests
         Assert.True(player.isRunning);
         Host.SetAxis("LeftTrigger", 0f);
         controls.runMode = ThirdPersonControls.RunMode.Toggle;
-        Tap(KeyCode.LeftShift);
+        Round.Tap(KeyCode.LeftShift);
         Assert.False(player.isRunning);
-        Tap(controls.runKey);
+        Round.Tap(controls.runKey);
         Assert.True(player.isRunning);
 
         // AIM: HOLD, OR SHOOT WITH A WEAPON; TOGGLE
@@ -462,7 +455,7 @@ public class LevelPieceTests
         Host.Step();
         Assert.True(player.isAiming);
         Host.Release(controls.aimKey);
-        Tap(controls.equipWeaponKey);
+        Round.Tap(controls.equipWeaponKey);
         Assert.True(player.equippedWeapon);
         Host.Press(controls.shootKey);
         Host.Step(3);
@@ -470,27 +463,27 @@ public class LevelPieceTests
         Assert.True(player.isAiming);
         Assert.Equal(3, player.weaponUses);
         controls.aimMode = ThirdPersonControls.AimMode.Toggle;
-        Tap(controls.aimKey);
+        Round.Tap(controls.aimKey);
         Assert.False(player.isAiming);
 
-        Tap(controls.reloadKey);
+        Round.Tap(controls.reloadKey);
         Assert.Equal(1, player.reloads);
-        Tap(controls.keyCodes[1]);
+        Round.Tap(controls.keyCodes[1]);
         Assert.Equal(1, player.weaponIndex);
-        Tap(controls.numKeys[2]);
+        Round.Tap(controls.numKeys[2]);
         Assert.Equal(2, player.GetComponent<HumanoidEmotes>().playingEmote);
     }
 
     [Fact]
     public void PickupKeyWorksOnlyWithThePickupPluginAndNotAutomatic()
     {
-        Tap(Controls().pickUpWeaponKey);
+        Round.Tap(Controls().pickUpWeaponKey);
 
         HumanoidPickup pickup = Controls(true).humanoidPickup;
-        Tap(KeyCode.F);
+        Round.Tap(KeyCode.F);
         Assert.Equal(1, pickup.pickedUp);
         pickup.automaticPickup = true;
-        Tap(KeyCode.F);
+        Round.Tap(KeyCode.F);
         Assert.Equal(1, pickup.pickedUp);
     }
 }
