@@ -62,6 +62,13 @@ public static class Round
         }
     }
 
+    // The text on screen under that name; empty while it is hidden.
+    public static string Text(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        return go ? go.GetComponent<TextMeshProUGUI>().text : "";
+    }
+
     public static List<SpawnablePowerUp> Powerups(bool book)
     {
         return UnityEngine.Object.FindObjectsByType<SpawnablePowerUp>(FindObjectsSortMode.None).Where(p => p.winsGame == book).ToList();
@@ -97,20 +104,14 @@ public static class Program
     // Prints each thing on screen when it changes, as a player would see it.
     private static void PrintChanges()
     {
-        Show("timer", Text("Timer"));
-        Show("score", Text("Score"));
+        Show("timer", Round.Text("Timer"));
+        Show("score", Round.Text("Score"));
         Show("slide", GameObject.Find("Slide 1") ? "1" : GameObject.Find("Slide 2") ? "2" : GameObject.Find("Slide 3") ? "3" : "none");
         Show("book", Round.Powerups(true).Select(b => "at " + b.transform.position).FirstOrDefault() ?? "none");
         Show("camera", CameraSystem.Instance != null && CameraSystem.Instance.zoomingIn ? "zooming in" : "on the player");
         Show("screen", GameObject.Find("Win Screen") ? "YOU WIN" : GameObject.Find("Lose Screen") ? "YOU LOSE" : "none");
-        Show("countdown", Text("Countdown"));
-        Show("highscores", string.Join(" | ", new[] { "Highscore 1", "Highscore 2", "Highscore 3" }.Select(Text).Where(t => t != "")));
-    }
-
-    private static string Text(string name)
-    {
-        GameObject go = GameObject.Find(name);
-        return go ? go.GetComponent<TextMeshProUGUI>().text : "";
+        Show("countdown", Round.Text("Countdown"));
+        Show("highscores", string.Join(" | ", new[] { "Highscore 1", "Highscore 2", "Highscore 3" }.Select(Round.Text).Where(t => t != "")));
     }
 
     private static void Show(string what, string value)

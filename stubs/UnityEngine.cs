@@ -47,7 +47,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object
         {
-            return Engine.Live().SelectMany(go => go.components).OfType<T>().ToArray();
+            return Engine.LiveComponents<T>().ToArray();
         }
     }
 
@@ -355,6 +355,8 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live() => objects.Where(go => go.inScene && go.activeInHierarchy).ToList();
 
+        internal static IEnumerable<T> LiveComponents<T>() => Live().SelectMany(go => go.components).OfType<T>();
+
         // Calls a message by name, public or private, declared on the component's type or a base.
         internal static void Send(Component component, string message, object argument = null)
         {
@@ -399,13 +401,13 @@ namespace UnityEngine
         }
 
         private static List<MonoBehaviour> Running() =>
-            Live().SelectMany(go => go.components).OfType<MonoBehaviour>().Where(b => b.enabled && b.awakened).ToList();
+            LiveComponents<MonoBehaviour>().Where(b => b.enabled && b.awakened).ToList();
 
         private static void Broadcast(string message)
         {
             foreach (MonoBehaviour behaviour in Running().Where(b => b.started))
             {
-                if (!behaviour.destroyed && behaviour.enabled && behaviour.gameObject.activeInHierarchy)
+                if (behaviour.enabled && behaviour.gameObject.activeInHierarchy)
                 {
                     Send(behaviour, message);
                 }

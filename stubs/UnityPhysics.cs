@@ -102,7 +102,7 @@ namespace UnityEngine
     public static class Physics
     {
         private static Collider[] Colliders() =>
-            Engine.Live().SelectMany(go => go.components).OfType<Collider>().Where(c => c.enabled).ToArray();
+            Engine.LiveComponents<Collider>().Where(c => c.enabled).ToArray();
 
         public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
@@ -121,9 +121,10 @@ namespace UnityEngine
             hitInfo = new RaycastHit { distance = float.MaxValue };
             foreach (Collider c in Colliders())
             {
+                Bounds b = c.bounds;
                 float near = 0f, far = float.MaxValue;
                 float[] o = { origin.x, origin.y, origin.z }, d = { direction.x, direction.y, direction.z };
-                float[] lo = { c.bounds.min.x, c.bounds.min.y, c.bounds.min.z }, hi = { c.bounds.max.x, c.bounds.max.y, c.bounds.max.z };
+                float[] lo = { b.min.x, b.min.y, b.min.z }, hi = { b.max.x, b.max.y, b.max.z };
                 for (int i = 0; i < 3 && near <= far; i++)
                 {
                     float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];

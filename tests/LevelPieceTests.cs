@@ -90,7 +90,7 @@ public class LevelPieceTests
     {
         GameObject ball = null, npc = null;
         Goal goal = null;
-        Stadium stadium = Piece<Stadium>(new Vector3(10f, 0f, 0f), s =>
+        Piece<Stadium>(new Vector3(10f, 0f, 0f), s =>
         {
             Scenes.Manager(2);
             ball = Scenes.Child(s.gameObject, "Ball", new Vector3(3f, 1f, 0f));

@@ -10,8 +10,6 @@ using Xunit;
 /// </summary>
 public class RoundTests
 {
-    private static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
-
     private static SpiritoLibroManager Start()
     {
         File.WriteAllText(Scenes.HighscoreFile, "100\n250\n50\n");
@@ -27,18 +25,18 @@ public class RoundTests
         Assert.True(GameObject.Find("Slide 1"));
         Round.PlayIntro();
         Assert.Null(GameObject.Find("Slide 3"));
-        Assert.Equal("0/3", Text("Score"));
+        Assert.Equal("0/3", Round.Text("Score"));
 
         // TIMER COUNTS DOWN, AND STANDS STILL WHILE THE CAMERA ZOOMS IN
         Round.Frames(2f);
-        Assert.Equal("04:58", Text("Timer"));
+        Assert.Equal("04:58", Round.Text("Timer"));
         foreach (SpawnablePowerUp powerup in Round.Powerups(false))
         {
             float before = round.gameTimer;
             Round.Reach(powerup);
             Assert.InRange(before - round.gameTimer, 2.9f, 3.1f);
         }
-        Assert.Equal("3/3", Text("Score"));
+        Assert.Equal("3/3", Round.Text("Score"));
 
         // THE BOOK AT THE ORIGIN, REACHED IN 3 S WITH 185 SECONDS LEFT
         SpawnablePowerUp book = Assert.Single(Round.Powerups(true));
@@ -52,16 +50,16 @@ public class RoundTests
         }
         Assert.Null(GameObject.Find("Lose Screen"));
         Assert.Equal(new[] { "DICOR won with 04:10 left", "DICOR won with 03:05 left", "DICOR won with 01:40 left" },
-            new[] { "Highscore 1", "Highscore 2", "Highscore 3" }.Select(Text));
+            new[] { "Highscore 1", "Highscore 2", "Highscore 3" }.Select(Round.Text));
 
         // COUNTDOWN FROM 10, THEN A FRESH ROUND
-        Assert.Equal("10", Text("Countdown"));
+        Assert.Equal("10", Round.Text("Countdown"));
         Round.Frames(9.3f);
-        Assert.Equal("1", Text("Countdown"));
+        Assert.Equal("1", Round.Text("Countdown"));
         Round.Frames(1f);
         Assert.True(round == null);
         Round.PlayIntro();
-        Assert.Equal("0/3", Text("Score"));
+        Assert.Equal("0/3", Round.Text("Score"));
         Assert.Equal(new[] { 250, 185, 100 }, HighscoreManager.instance.GetBest(3));
     }
 
@@ -74,13 +72,13 @@ public class RoundTests
         Assert.Equal(Color.red, GameObject.Find("Timer").GetComponent<TextMeshProUGUI>().color);
         Host.Step(1, round.gameTimer - 0.005f);
         Host.Step();
-        Assert.Equal("00:00.00", Text("Timer"));
+        Assert.Equal("00:00.00", Round.Text("Timer"));
         Assert.True(round.player.isRagdoll);
         Assert.Null(GameObject.Find("Lose Screen"));
         Round.Frames(3.1f);
         Assert.True(GameObject.Find("Lose Screen"));
         Assert.Null(GameObject.Find("Highscore 1"));
-        Assert.Equal("10", Text("Countdown"));
+        Assert.Equal("10", Round.Text("Countdown"));
         Round.Frames(10.5f);
         Assert.True(round == null);
         Assert.Equal(new[] { 250, 100, 50 }, HighscoreManager.instance.GetBest(3));
