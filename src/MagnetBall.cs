@@ -21,12 +21,10 @@ public class MagnetBall : MonoBehaviour
     private void Start()
     {
         var playerGo = GameObject.FindGameObjectWithTag("Player");
-        // The player is only looked up when no target is set, so humanoidCore stays null for an
-        // assigned target and collisions then never ragdoll anyone.
-        if (playerGo != null && target == null)
+        if (playerGo != null)
         {
             humanoidCore = playerGo.GetComponent<HumanoidCore>();
-            target = playerGo.GetComponentInChildren<Rigidbody>().transform;
+            if (target == null) target = playerGo.GetComponentInChildren<Rigidbody>().transform;
         }
 
         randomInterval = Random.Range(1f, 2f);

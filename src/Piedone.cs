@@ -77,8 +77,6 @@ public class Piedone : MonoBehaviour
         var time = 0f;       // in seconds
         var prevNormTime = 0f; // previous normalized time (0..1)
 
-        // The last frame usually lands below normTime 1, so curve values at exactly 1 may never be
-        // applied.
         while (time < duration)
         {
             var normTime = Mathf.Clamp01(time / duration);
@@ -121,6 +119,10 @@ public class Piedone : MonoBehaviour
 
             yield return null;
         }
+
+        // END ON THE CURVES' LAST VALUES
+        foot.localPosition = new Vector3(foot.localPosition.x, heightOverTime.Evaluate(1f), foot.localPosition.z);
+        foot.localScale = Vector3.one * scaleOverTime.Evaluate(1f);
 
         isAnimating = false;
     }

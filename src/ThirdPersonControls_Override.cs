@@ -114,11 +114,13 @@ public class ThirdPersonControls_Override : ThirdPersonControls
         var cameraTransform = cameraSystem.cameraObject.transform;
 
         var forward = cameraTransform.forward;
-        var rightMovement = movementAxis.x * cameraTransform.right;
-        var upMovement = movementAxis.y * forward;
+        var right = cameraTransform.right;
 
-        rightMovement.y = 0f;
-        upMovement.y = 0f;
+        forward.y = 0f;
+        right.y = 0f;
+
+        var rightMovement = movementAxis.x * right.normalized;
+        var upMovement = movementAxis.y * forward.normalized;
 
         humanoidCore.moveAxis = upMovement + rightMovement;
 

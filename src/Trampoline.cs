@@ -101,14 +101,14 @@ public class Trampoline : MonoBehaviour
     }
 
     /// <summary>
-    /// isRising is already true during the move up, so Update's pull back to rest works against it
-    /// for these 0.3 s.
+    /// isRising stays false during the move up and the hold, so Update's pull back to rest starts
+    /// only after them.
     /// </summary>
     private System.Collections.IEnumerator RaiseTrampolineCoroutine(Vector3 targetPosition)
     {
 
         // DOWNWARD MOTION
-        isRising = true;
+        isRising = false;
 
         float elapsedTime = 0f;
 

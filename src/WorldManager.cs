@@ -107,8 +107,8 @@ public class WorldManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Grid index = world cell + halfSide. With 10 tiles per side halfSide is 4, so cells -4..4
-    /// cover indices 0..8 and index 9 is never filled by these loops.
+    /// Grid index = world cell + halfSide. With 10 tiles per side halfSide is 5, so cells -5..4
+    /// cover indices 0..9.
     /// </summary>
     public void GenerateWorld()
     {
@@ -119,7 +119,7 @@ public class WorldManager : MonoBehaviour
         List<FloorTileInfo> floorTilePositions = new List<FloorTileInfo>();
 
         // Calculate the offset to center the grid at world origin
-        int halfSide = (floorTilesPerSide - 1) / 2;
+        int halfSide = floorTilesPerSide / 2;
         // With an odd count, e.g. 5, cells -2..2 are centred on the origin and the half-tile shift
         // makes spawn positions match that.
         float offsetCorrection = (floorTilesPerSide % 2 == 1) ? .5f : 0;
@@ -192,9 +192,9 @@ public class WorldManager : MonoBehaviour
             List<Vector2Int> positions = new List<Vector2Int>();
             // Every grid cell is a candidate, so a required prefab is only skipped when no cell
             // and rotation fits it.
-            for (int ix = -halfSide; ix <= halfSide; ix++)
+            for (int ix = -halfSide; ix < floorTilesPerSide - halfSide; ix++)
             {
-                for (int iz = -halfSide; iz <= halfSide; iz++)
+                for (int iz = -halfSide; iz < floorTilesPerSide - halfSide; iz++)
                 {
                     positions.Add(new Vector2Int(ix, iz));
                 }
@@ -320,9 +320,9 @@ public class WorldManager : MonoBehaviour
         }
 
         // Fill remaining spaces with weighted random floor tiles
-        for (int ix = -halfSide; ix <= halfSide; ix++)
+        for (int ix = -halfSide; ix < floorTilesPerSide - halfSide; ix++)
         {
-            for (int iz = -halfSide; iz <= halfSide; iz++)
+            for (int iz = -halfSide; iz < floorTilesPerSide - halfSide; iz++)
             {
                 int x = ix + halfSide;
                 int z = iz + halfSide;
@@ -450,7 +450,7 @@ public class WorldManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Places outerTile in a ring one cell outside indices -halfSide..halfSide, corners included
+    /// Places outerTile in a ring one cell outside the grid's cells, corners included
     /// once. It only checks floorTiles for being empty, though it never spawns them.
     /// </summary>
     private void GenerateExternalBorder(int halfSide, float offsetCorrection)
@@ -463,7 +463,7 @@ public class WorldManager : MonoBehaviour
 
         // Calculate border boundaries (one tile outside the main world)
         int borderMinIndex = -halfSide - 1;
-        int borderMaxIndex = halfSide + 1;
+        int borderMaxIndex = floorTilesPerSide - halfSide;
 
         // Generate top and bottom borders (along Z axis)
         for (int ix = borderMinIndex; ix <= borderMaxIndex; ix++)

@@ -129,13 +129,16 @@ public class LevelPieceTests
         AssertClose(new Vector3(0f, 2f, 0f), ball.transform.localPosition);
     }
 
-    [Fact]
-    public void MagnetBallChasesInRangeWandersOutOfItAndJumpsAwayAfterAHit()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void MagnetBallChasesInRangeWandersOutOfItAndJumpsAwayAfterAHit(bool targetAssigned)
     {
         Rigidbody ball = null;
         MagnetBall magnet = Piece<MagnetBall>(new Vector3(30f, 0f, 0f), m =>
         {
             ball = Scenes.Child(m.gameObject, "Ball", Vector3.zero).AddComponent<Rigidbody>();
+            if (targetAssigned) Host.Set(m, "target", player.rb.transform);
         });
         Host.Run(2.1f);
         AssertClose(new Vector3(1f, 0.8f, 0f).normalized, ball.velocity.normalized);
@@ -218,7 +221,7 @@ public class LevelPieceTests
             Host.Set(p, "foot", foot);
             Host.Set(p, "duration", 2f);
             Host.Set(p, "heightOverTime", new AnimationCurve(new Keyframe(0f, 5f), new Keyframe(0.5f, 0f), new Keyframe(1f, 5f)));
-            Host.Set(p, "scaleOverTime", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 2f)));
+            Host.Set(p, "scaleOverTime", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 2f), new Keyframe(1f, 0f)));
             Host.Set(p, "smashAudioClip", new AudioClip { length = 1f });
         });
         Assert.Equal(Vector3.zero, foot.localScale);
@@ -238,6 +241,8 @@ public class LevelPieceTests
         Host.Run(1.1f);
         Assert.True(player.isRagdoll);
         Assert.False(piedone.GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(5f, foot.localPosition.y);
+        Assert.Equal(Vector3.zero, foot.localScale);
 
         // THE FOOT'S COLLIDER: SIDEWAYS PUSH, DETONATION, NOTHING FOR THE PLAYER
         Rigidbody crate = Crate(new Vector3(20f, 3f, -2f));
@@ -360,7 +365,17 @@ public class LevelPieceTests
         Assert.Equal(0.5f, trampoline.transform.position.y, 3);
         Host.Run(0.4f);
         Assert.InRange(trampoline.transform.position.y, 0.01f, 0.49f);
-        Host.Run(1f);
+
+        // LANDED ON AGAIN WHILE EASING BACK: RISES FROM WHERE IT IS, HOLDS, THEN SETTLES
+        float easing = trampoline.transform.position.y;
+        trampoline.gameObject.SendMessage("OnCollisionEnter", Scenes.Hit(player.rb.gameObject, -Vector3.up));
+        Host.Step(5);
+        Assert.InRange(trampoline.transform.position.y, easing + 0.001f, 0.49f);
+        Host.Run(0.3f);
+        Assert.Equal(0.5f, trampoline.transform.position.y, 3);
+        Host.Run(1.8f);
+        Assert.Equal(0.5f, trampoline.transform.position.y, 3);
+        Host.Run(1.5f);
         Assert.Equal(0f, trampoline.transform.position.y);
     }
 
@@ -401,7 +416,7 @@ public class LevelPieceTests
         Host.SetAxis("Vertical", 1f);
         Host.Step();
         Assert.Equal(1f, player.xAxis);
-        AssertClose(new Vector3(Mathf.Cos(30f * Mathf.Deg2Rad), 0f, -1f), player.moveAxis);
+        AssertClose(new Vector3(1f, 0f, -1f), player.moveAxis);
         AssertClose(Quaternion.LookRotation(player.moveAxis) * Vector3.forward, player.rotationAux * Vector3.forward);
 
         CameraSystem.Instance.ZoomIn(1f);

@@ -7,8 +7,10 @@ using Xunit;
 
 public class WorldTests
 {
-    [Fact]
-    public void StartBuildsEveryCellOnceWithRingBoundsAndVegetation()
+    [Theory]
+    [InlineData(5, 10)]
+    [InlineData(8, 4)]
+    public void StartBuildsEveryCellOnceWithRingBoundsAndVegetation(int perSide, int tileSize)
     {
         WorldManager world = null;
         GameObject bounds = null;
@@ -17,7 +19,8 @@ public class WorldTests
             world = new GameObject("World").AddComponent<WorldManager>();
             GameObject wide = Host.Prefab(new GameObject("Wide"));
             wide.transform.localScale = new Vector3(2f, 1f, 1f);
-            Host.Set(world, "floorTilesPerSide", 5);
+            Host.Set(world, "floorTilesPerSide", perSide);
+            Host.Set(world, "floorTileSize", tileSize);
             Host.Set(world, "centralTile", Host.Prefab(new GameObject("Central")));
             Host.Set(world, "outerTile", Host.Prefab(new GameObject("Outer")));
             Host.Set(world, "prefabTiles", new[] { Host.Prefab(new GameObject("Narrow")), wide });
@@ -32,8 +35,8 @@ public class WorldTests
         });
         Host.Step();
 
-        List<Transform> tiles = AssertWorld(world);
-        Assert.Equal(Vector3.one * 50f, bounds.transform.localScale);
+        List<Transform> tiles = AssertWorld(world, perSide, tileSize);
+        Assert.Equal(Vector3.one * perSide * tileSize, bounds.transform.localScale);
 
         // REGENERATE ONCE
         StringWriter log = new StringWriter();
@@ -44,25 +47,26 @@ public class WorldTests
         Console.SetOut(console);
         Assert.Single(log.ToString().Split('\n'), line => line == "World generated");
         Assert.All(tiles, tile => Assert.True(tile == null));
-        AssertWorld(world);
+        AssertWorld(world, perSide, tileSize);
     }
 
-    private static List<Transform> AssertWorld(WorldManager world)
+    private static List<Transform> AssertWorld(WorldManager world, int n, float tileSize)
     {
         List<Transform> children = Enumerable.Range(0, world.transform.childCount).Select(world.transform.GetChild).ToList();
         List<Transform> Named(string name) => children.Where(c => c.gameObject.name == name + "(Clone)").ToList();
         Assert.Single(Named("Narrow"));
         Assert.Single(Named("Wide"));
-        Assert.Equal(24, Named("Outer").Count);
+        Assert.Equal(4 * n + 4, Named("Outer").Count);
 
-        // EVERY CELL COVERED ONCE: a tile's cells follow from its centre and its turned footprint
+        // EVERY CELL COVERED ONCE, THE RING ONE CELL OUTSIDE: a tile's cells follow from its centre
+        // and its turned footprint
         List<Transform> floor = Named("Grass").Concat(Named("Sand")).ToList();
-        int[,] cover = new int[5, 5];
-        foreach (Transform tile in floor.Concat(Named("Central")).Concat(Named("Narrow")).Concat(Named("Wide")))
+        int[,] cover = new int[n + 2, n + 2];
+        foreach (Transform tile in floor.Concat(Named("Central")).Concat(Named("Narrow")).Concat(Named("Wide")).Concat(Named("Outer")))
         {
             Vector3 size = tile.rotation * tile.localScale;
             int sizeX = Mathf.RoundToInt(Math.Abs(size.x)), sizeZ = Mathf.RoundToInt(Math.Abs(size.z));
-            int x = Mathf.RoundToInt(tile.position.x / 10f - sizeX / 2f + 2.5f), z = Mathf.RoundToInt(tile.position.z / 10f - sizeZ / 2f + 2.5f);
+            int x = Mathf.RoundToInt(tile.position.x / tileSize - sizeX / 2f + n / 2f) + 1, z = Mathf.RoundToInt(tile.position.z / tileSize - sizeZ / 2f + n / 2f) + 1;
             for (int i = 0; i < sizeX * sizeZ; i++)
             {
                 cover[x + i % sizeX, z + i / sizeX]++;
@@ -73,10 +77,10 @@ public class WorldTests
         // VEGETATION ONLY ON RANDOM FLOOR TILES, AT MOST 3 EACH, 1.5 APART
         List<Transform> trees = Named("Tree");
         Assert.NotEmpty(trees);
-        Assert.All(trees, tree => Assert.Contains(floor, tile => Math.Abs(tree.position.x - tile.position.x) <= 5f && Math.Abs(tree.position.z - tile.position.z) <= 5f));
+        Assert.All(trees, tree => Assert.Contains(floor, tile => Math.Abs(tree.position.x - tile.position.x) <= tileSize / 2f && Math.Abs(tree.position.z - tile.position.z) <= tileSize / 2f));
         foreach (Transform tile in floor)
         {
-            List<Transform> onTile = trees.Where(t => Math.Abs(t.position.x - tile.position.x) < 5f && Math.Abs(t.position.z - tile.position.z) < 5f).ToList();
+            List<Transform> onTile = trees.Where(t => Math.Abs(t.position.x - tile.position.x) < tileSize / 2f && Math.Abs(t.position.z - tile.position.z) < tileSize / 2f).ToList();
             Assert.True(onTile.Count <= 3);
             Assert.All(onTile, a => Assert.All(onTile.Where(b => b != a), b => Assert.True(Vector3.Distance(a.position, b.position) >= 1.5f)));
         }
