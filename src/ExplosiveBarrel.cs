@@ -94,12 +94,11 @@ public class ExplosiveBarrel : MonoBehaviour
             
             if (rb != null)
             {
-                // Distance is a fraction of blastRadius, 0 at the centre and 1 at the edge, which
-                // scales force down linearly.
+                // Distance is a fraction of blastRadius, 0 at the centre and 1 at the edge; the
+                // explosion force itself falls off linearly over blastRadius.
                 float distance = Mathf.Clamp01(Vector3.Distance(transform.position, rb.position) / blastRadius);
-                float effect = 1-distance;
                 
-                rb.AddExplosionForce(blastForce * effect, transform.position, 5f);
+                rb.AddExplosionForce(blastForce, transform.position, blastRadius);
                 
                 // Also chain triggers if any nearby object is explosive
                if(rb.GetComponent<ExplosiveBarrel>() != null &&

@@ -85,7 +85,9 @@ public class MagnetBall : MonoBehaviour
     private void OnCollisionEnter(Collision collision)
     {
         var humano = collision.gameObject.GetComponentInParent<HumanoidCore>();
-        if(humano != null && humano == humanoidCore)
+        // A touch during the cooldown, e.g. on the fallen body, neither stands the player up nor
+        // queues another jump.
+        if(humano != null && humano == humanoidCore && cooldownTimer <= 0f)
         {
             humano.ToggleRagdoll();
             // After knocking the player down the ball stops chasing for cooldown seconds and jumps

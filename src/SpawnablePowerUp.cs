@@ -22,6 +22,7 @@ public class SpawnablePowerUp : MonoBehaviour
 {
     private HumanoidCore humanoidCore;
     private GameObject playerObject;
+    private bool collected;
 
     [SerializeField] private bool isSkinChanger = true;
 
@@ -64,10 +65,13 @@ public class SpawnablePowerUp : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // check if the humanoidCore is the same as the one in the trigger
+        // check if the humanoidCore is the same as the one in the trigger; each of the player's
+        // colliders enters before the delayed destroy, so only the first collects
         var humanoidCore = other.GetComponentInParent<HumanoidCore>();
-        if (humanoidCore != null && humanoidCore == this.humanoidCore)
+        if (!collected && humanoidCore != null && humanoidCore == this.humanoidCore)
         {
+            collected = true;
+
             //get the emotes script
             var emotes = playerObject.GetComponent<HumanoidEmotes>();
 

@@ -45,6 +45,10 @@ public class SpiritoLibroManager : MonoBehaviour
 
     private int powerupPoolCount = 0;
 
+    // AMBIENT DUCK: shared by overlapping collect sounds
+    private int ambientDucks = 0;
+    private float ambientVolume;
+
     private void Awake()
     {
         if (instance == null)
@@ -258,10 +262,11 @@ public class SpiritoLibroManager : MonoBehaviour
             GameObject ambient = GameObject.Find("Ambient");
             AudioSource ambientAudio = ambient != null ? ambient.GetComponent<AudioSource>() : null;
 
-            // The ambient level is saved so it can be restored after being ducked to 0.05.
-            float originalVolume = ambientAudio != null ? ambientAudio.volume : 0f;
+            // The first of overlapping ducks saves the ambient level, so the last one to end
+            // restores it after being ducked to 0.05.
             if (ambient != null && ambientAudio != null)
             {
+                if (ambientDucks++ == 0) ambientVolume = ambientAudio.volume;
                 ambientAudio.volume = 0.05f;
             }
 
@@ -270,9 +275,9 @@ public class SpiritoLibroManager : MonoBehaviour
 
 
             // RESET VOLUME
-            if (ambient != null && ambientAudio != null)
+            if (ambient != null && ambientAudio != null && --ambientDucks == 0)
             {
-                ambientAudio.volume = originalVolume;
+                ambientAudio.volume = ambientVolume;
             }
         }
 

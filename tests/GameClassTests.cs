@@ -57,11 +57,23 @@ public class GameClassTests
         float emoteLength = 0f;
         powerup.onPowerupCollected.AddListener(length => emoteLength = length);
 
-        powerup.gameObject.SendMessage("OnTriggerEnter", SpiritoLibroManager.instance.player.rb.GetComponent<Collider>());
-        Round.Frames(emoteLength - 0.1f);
+        // EVERY COLLIDER OF THE PLAYER ENTERS, BUT IT IS COLLECTED ONCE
+        Collider body = SpiritoLibroManager.instance.player.rb.GetComponent<Collider>();
+        powerup.gameObject.SendMessage("OnTriggerEnter", body);
+        powerup.gameObject.SendMessage("OnTriggerEnter", body);
+        Assert.Equal(1, SpiritoLibroManager.instance.collectedPowerups);
+
+        // ANOTHER COLLECT WHILE THE FIRST SOUND PLAYS
+        Round.Frames(0.5f);
+        Round.Powerups(false).First(p => p != powerup).gameObject.SendMessage("OnTriggerEnter", body);
+        Round.Frames(emoteLength - 0.6f);
         Assert.All(tower.GetComponentsInChildren<Rigidbody>(), block => Assert.True(block.isKinematic));
         Round.Frames(0.2f);
         Assert.Equal(6, tower.GetComponentsInChildren<Rigidbody>().Count(block => !block.isKinematic));
+
+        // THE AMBIENT COMES BACK WHEN THE LAST SOUND ENDS
+        Round.Frames(0.5f);
+        Assert.Equal(0.6f, GameObject.Find("Ambient").GetComponent<AudioSource>().volume);
     }
 
     [Fact]

@@ -155,10 +155,19 @@ public class LevelPieceTests
         magnet.gameObject.SendMessage("OnCollisionEnter", Scenes.Hit(player.rb.gameObject, Vector3.one));
         Assert.True(player.isRagdoll);
         ball.velocity = Vector3.zero;
-        Host.Run(3.9f);
+
+        // A TOUCH ON THE FALLEN BODY DURING THE COOLDOWN: STILL DOWN, NO SECOND JUMP
+        Host.Run(1f);
+        magnet.gameObject.SendMessage("OnCollisionEnter", Scenes.Hit(player.rb.gameObject, Vector3.one));
+        Assert.True(player.isRagdoll);
+        Host.Run(2.9f);
         Vector3 before = ball.velocity;
         Host.Run(0.2f);
         Assert.True(ball.velocity.y - before.y > 29.9f && ball.velocity.x - before.x < -27f);
+        Host.Run(0.8f);
+        before = ball.velocity;
+        Host.Run(0.2f);
+        Assert.True(ball.velocity.y - before.y < 20f);
     }
 
     [Fact]
