@@ -84,12 +84,12 @@ public class MagnetBall : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        var humano = collision.gameObject.GetComponentInParent<HumanoidCore>();
+        var core = collision.gameObject.GetComponentInParent<HumanoidCore>();
         // A touch during the cooldown, e.g. on the fallen body, neither stands the player up nor
         // queues another jump.
-        if(humano != null && humano == humanoidCore && cooldownTimer <= 0f)
+        if(core != null && core == humanoidCore && cooldownTimer <= 0f)
         {
-            humano.ToggleRagdoll();
+            core.ToggleRagdoll();
             // After knocking the player down the ball stops chasing for cooldown seconds and jumps
             // away after 4 seconds.
             cooldownTimer = cooldown;

@@ -53,9 +53,9 @@ public class UIManager : MonoBehaviour
 
         if (time < 30)
         {
-            // Shows hundredths, not milliseconds: 12.345 s gives 00:12.34.
-            int milliseconds = Mathf.FloorToInt((time * 100f) % 100f);
-            timerText.text = string.Format("{0:00}:{1:00}.{2:00}", minutes, seconds, milliseconds);
+            // Shows hundredths: 12.345 s gives 00:12.34.
+            int hundredths = Mathf.FloorToInt((time * 100f) % 100f);
+            timerText.text = string.Format("{0:00}:{1:00}.{2:00}", minutes, seconds, hundredths);
             timerText.color = Color.red;
         }
         else

@@ -709,8 +709,8 @@ public class WorldManager : MonoBehaviour
                                 Vector2 existingPoint = grid[checkX, checkY];
                                 if (existingPoint.x >= 0) // Cell is occupied
                                 {
-                                    float distance2 = Vector2.Distance(newPoint, existingPoint);
-                                    if (distance2 < minDistance)
+                                    float distanceToExisting = Vector2.Distance(newPoint, existingPoint);
+                                    if (distanceToExisting < minDistance)
                                     {
                                         validPlacement = false;
                                     }
