@@ -172,7 +172,7 @@ public class SpiritoLibroManager : MonoBehaviour
         // UPDATE UI
         UIManager.instance.UpdateScore();
 
-        // CUSTSCENE - back to player
+        // CUTSCENE - back to player
         if (intro)
         {
             CameraSystem.Instance.ZoomOut(10);

@@ -115,8 +115,8 @@ public class UIManager : MonoBehaviour
             {
                 int score = bestScores[i];
                 // Integer division, so 185 becomes 03:05.
-                int minutes = Mathf.FloorToInt(score / 60);
-                int seconds = Mathf.FloorToInt(score % 60);
+                int minutes = score / 60;
+                int seconds = score % 60;
 
                 highscoreTexts[i].text = string.Format("DICOR won with {0:00}:{1:00} left", minutes, seconds);
                 highscoreTexts[i].gameObject.SetActive(true);
